@@ -1,0 +1,4 @@
+public static class GameSet
+{
+    public static float m_toggleMusicEffect = 1f;
+}
