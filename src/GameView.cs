@@ -358,19 +358,23 @@ public class GameView : ViewBase<GameView>
             List<RoadCar> roadCars = ControlsBase<RoadControl>.Instance.GetAllRoadCarObj();
             for (int i = 0; i < m_StartList.Count; i++)
             {
-                // This loop resets the bonus effect on every light, so the final state comes from
-                // the last index. That index is lit whenever at least one car is running.
+                // The last roadCars.Count lights are lit.
                 if (i >= m_StartList.Count - roadCars.Count)
                 {
-                    SetBonusState(true);
                     m_StartList[i].GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/UI/game/crm_start_2");
                 }
                 else
                 {
-                    SetBonusState(false);
                     m_StartList[i].GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/UI/game/crm_start_1");
                 }
             }
+            // The bonus holds only while every light is lit, as everywhere else.
+            bool isFull = roadCars.Count >= m_StartList.Count;
+            m_Brand_1.SetActive(!isFull);
+            m_Brand_2.SetActive(isFull);
+            m_BrandTxt.text = roadCars.Count + "/" + m_StartList.Count;
+            SetBonusState(isFull);
+            CalculationSecondGold();
         }
         else {
             int max = ControlsBase<UserBaseInfoControl>.Instance.getUnlockCarLv();
