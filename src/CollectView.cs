@@ -46,8 +46,9 @@ public class CollectView : ViewBase<CollectView>
         //每秒金币
         double goldSec = ControlsBase<UserBaseInfoControl>.Instance.getSecondGold();
         //获取回收的金币
-        m_CollectGold = (speedTime * goldSec) + ((SpeedUpTime - speedTime) * goldSec);
-        // The speedTime terms cancel, so this equals SpeedUpTime * goldSec, e.g. 600 * 5 = 3000.
+        m_CollectGold = (speedTime * goldSec * 2) + ((SpeedUpTime - speedTime) * goldSec);
+        // Boost seconds earn double, as speed-up does in play: 600 s with 100 s boost at 5 a
+        // second gives 100 * 10 + 500 * 5 = 3500.
         m_Gold.text = ViewBase<GameView>.Instance.GoldConversion(m_CollectGold);
         //判断是否显示回收
         if (m_CollectGold == 0)
