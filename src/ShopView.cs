@@ -163,6 +163,14 @@ public class ShopView : ViewBase<ShopView> {
     }
 
     /// <summary>
+    /// 关闭商店
+    /// </summary>
+    public void ClickClose()
+    {
+        Destroy(this.gameObject);
+    }
+
+    /// <summary>
     /// 购买汽车
     /// </summary>
     void ClickBuyCar(int id)
