@@ -252,21 +252,23 @@ public class Player
             Transform guide = park.Find(name);
             if (guide != null)
             {
-                sb.AppendLine("guide: " + (name.StartsWith("GuideMove") ? "drag from " : "tap ") + "space " + NearestSpace(guide.localPosition));
+                sb.AppendLine("guide: " + (name == "Guide(Clone)" ? "tap " : "hand moving, now near ") + NearestSpot(guide.position));
             }
         }
     }
 
-    int NearestSpace(Vector3 position)
+    string NearestSpot(Vector3 position)
     {
-        int best = 1;
-        for (int i = 0; i < m_View.m_CarPark.Length; i++)
+        string best = "start area";
+        Vector3 d = m_View.m_StartArea.transform.position - position;
+        float bestDistance = d.x * d.x + d.y * d.y;
+        foreach (GameObject space in m_View.m_CarPark)
         {
-            Vector3 d = m_View.m_CarPark[i].transform.localPosition - position;
-            Vector3 b = m_View.m_CarPark[best - 1].transform.localPosition - position;
-            if (d.x * d.x + d.y * d.y < b.x * b.x + b.y * b.y)
+            d = space.transform.position - position;
+            if (d.x * d.x + d.y * d.y < bestDistance)
             {
-                best = i + 1;
+                bestDistance = d.x * d.x + d.y * d.y;
+                best = "space " + space.name.Substring("ParkSpace_".Length);
             }
         }
         return best;
