@@ -178,8 +178,6 @@ public class GameView : ViewBase<GameView>
             car_i++;
         }
 
-        CalculationSecondGold();
-
         List<RoadCar> roadCars = ControlsBase<RoadControl>.Instance.GetAllRoadCarObj();
         if (roadCars.Count >= m_StartList.Count)
         {
@@ -193,6 +191,7 @@ public class GameView : ViewBase<GameView>
             SetBonusState(false);
             m_BrandTxt.text = roadCars.Count + "/" + m_StartList.Count;
         }
+        CalculationSecondGold();
         for (int i = 0; i < m_StartList.Count; i++)
         {
             // The last roadCars.Count lights are lit. With 5 lights and 2 cars running, indices 3
