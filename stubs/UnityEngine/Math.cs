@@ -112,11 +112,6 @@ namespace UnityEngine
             get { return new Color(0, 0, 0); }
         }
 
-        public static Color white
-        {
-            get { return new Color(1, 1, 1); }
-        }
-
         public override string ToString()
         {
             return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);

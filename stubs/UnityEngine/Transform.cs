@@ -24,11 +24,6 @@ namespace UnityEngine
             set { localPosition = m_Parent is null ? value : value - m_Parent.position; }
         }
 
-        public void SetParent(Transform parent)
-        {
-            SetParent(parent, true);
-        }
-
         /// <summary>
         /// Moving under an active parent activates the object (Awake, OnEnable) if it was not.
         /// </summary>
