@@ -75,6 +75,7 @@ namespace UnityEngine
         public Dictionary<string, string> Fields { get; set; } = new Dictionary<string, string>();
         public List<PrefabNode> Children { get; set; } = new List<PrefabNode>();
         public string Click { get; set; }
+        public Dictionary<string, JsonElement> Values { get; set; } = new Dictionary<string, JsonElement>();
         public bool Active { get; set; } = true;
     }
 
@@ -159,7 +160,7 @@ namespace UnityEngine
             try
             {
                 GameObject root = Create(node, live);
-                Bind(node, root);
+                Bind(node, root, root);
                 return root;
             }
             finally
@@ -183,8 +184,24 @@ namespace UnityEngine
             return go;
         }
 
-        static void Bind(PrefabNode node, GameObject go)
+        static void Bind(PrefabNode node, GameObject go, GameObject root)
         {
+            foreach (KeyValuePair<string, JsonElement> value in node.Values)
+            {
+                string[] parts = value.Key.Split('.');
+                Component owner = FindComponent(go, parts[0]) ?? throw Error(go, "no component " + parts[0]);
+                MemberInfo member = Members(owner.GetType()).FirstOrDefault(m => m.Name == parts[1] && (m is FieldInfo || m is PropertyInfo))
+                    ?? throw Error(go, "no member " + value.Key);
+                if (member is FieldInfo field)
+                {
+                    field.SetValue(owner, value.Value.Deserialize(field.FieldType));
+                }
+                else
+                {
+                    PropertyInfo property = (PropertyInfo)member;
+                    property.SetValue(owner, value.Value.Deserialize(property.PropertyType));
+                }
+            }
             foreach (KeyValuePair<string, string> field in node.Fields)
             {
                 string[] parts = field.Key.Split('.');
@@ -196,10 +213,14 @@ namespace UnityEngine
                     : target.gameObject.GetComponent(info.FieldType) ?? throw Error(go, "no " + info.FieldType.Name + " on " + field.Value);
                 info.SetValue(owner, value);
             }
-            if (node.Click != null)
+            Button button = node.Click == null ? null : go.GetComponent<Button>() ?? throw Error(go, "a click without a Button");
+            if (node.Click == "GameObject.SetActive(false)")
+            {
+                button.onClick.AddListener(() => root.SetActive(false));
+            }
+            else if (node.Click != null)
             {
                 string[] parts = node.Click.Split('.');
-                Button button = go.GetComponent<Button>() ?? throw Error(go, "a click without a Button");
                 Component owner = null;
                 for (Transform t = go.transform; t != null && owner == null; t = t.m_Parent)
                 {
@@ -215,7 +236,7 @@ namespace UnityEngine
             }
             for (int i = 0; i < node.Children.Count; i++)
             {
-                Bind(node.Children[i], go.transform.m_Children[i].gameObject);
+                Bind(node.Children[i], go.transform.m_Children[i].gameObject, root);
             }
         }
 
