@@ -61,6 +61,7 @@ public class Player
             case "shopbuy": Tap(ShopItem(args[1], "buy")); break;
             case "shopfree": Tap(ShopItem(args[1], "freeBtn")); break;
             case "shopclose": Tap(Find("SecPage/Shop(Clone)/close")); break;
+            case "close": Tap(NewestClose()); break;
             case "back": Input.PressKeyUp(KeyCode.Escape); break;
             default: return false;
         }
@@ -122,6 +123,23 @@ public class Player
             return;
         }
         target.GetComponent<Button>().onClick.Invoke();
+    }
+
+    /// <summary>
+    /// The "close" button of the newest dialog under SecPage that shows one.
+    /// </summary>
+    Transform NewestClose()
+    {
+        Transform secPage = m_View.transform.Find("SecPage");
+        Transform close = null;
+        foreach (Transform dialog in secPage.GetComponentsInChildren<Transform>())
+        {
+            if (dialog.parent == secPage && Find(dialog, "close") != null)
+            {
+                close = Find(dialog, "close");
+            }
+        }
+        return close;
     }
 
     Component ShopItem(string number, string button)
