@@ -47,7 +47,7 @@ public class EventTests : GameTest
         Run("tick 0.2");
         Assert.InRange(CarIn(2).m_CarLv, 4, 5);
         Assert.Equal(0f, CarIn(2).GetComponent<Image>().color.a);
-        Run("tick 1");
+        Run("gift", "tick 1");
         Assert.Equal(1f, CarIn(2).GetComponent<Image>().color.a);
         Assert.Contains("gift box\n", Screen);
 

@@ -35,4 +35,24 @@ public class LevelTests : GameTest
         Assert.Equal(10, View.m_StartList.Count);
         Assert.Null(Find("SecPage/LvUp(Clone)"));
     }
+
+    [Fact]
+    public void LevelUpAndTipsDialogsGoOnClose()
+    {
+        UserInfo user = Profile(1, 1, 0);
+        user.Exp = 6;
+        StartWithSave(user, SavedCar(1, 1, 1), SavedCar(2, 2, 1));
+        Run("drag 1 2", "tick 1");
+        Assert.Contains("dialog LvUp\n", Screen);
+        Assert.Contains("dialog UnlockCar\n", Screen);
+        Run("close", "close");
+        Assert.DoesNotContain("dialog LvUp", Screen);
+        Assert.DoesNotContain("dialog UnlockCar", Screen);
+
+        int closed = 0;
+        ControlsBase<PopDialogControl>.Instance.popTipsDialog("text", () => { }, () => closed++);
+        Run("close");
+        Assert.Equal(1, closed);
+        Assert.DoesNotContain("dialog TipsDialog", Screen);
+    }
 }
