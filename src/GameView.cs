@@ -761,7 +761,7 @@ public class GameView : ViewBase<GameView>
         }
         if (ControlsBase<UserBaseInfoControl>.Instance.getGuideStep() == 2)
         {
-            Destroy(m_BuyCarBtn.transform.Find("Guide(Clone)").gameObject);
+            DestroyGuide(m_BuyCarBtn.transform, "Guide(Clone)");
             GameObject go = Object.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Guide/GuideMove"));
             // The guide hints rely on slots 1 and 2 existing, which the initial five or more slots
             // ensure.
@@ -773,7 +773,7 @@ public class GameView : ViewBase<GameView>
         }
         if (ControlsBase<UserBaseInfoControl>.Instance.getGuideStep() == 3)
         {
-            Destroy(ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj[2].transform.parent.transform.Find("GuideMove(Clone)").gameObject);
+            DestroyGuide(ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj[2].transform.parent, "GuideMove(Clone)");
             GameObject go = Object.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Guide/GuideMove"));
             go.transform.SetParent(ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj[1].transform.parent, false);
             go.transform.localPosition = ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj[1].transform.localPosition;
@@ -783,7 +783,7 @@ public class GameView : ViewBase<GameView>
         }
         if (ControlsBase<UserBaseInfoControl>.Instance.getGuideStep() == 4)
         {
-            Destroy(ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj[1].transform.parent.transform.Find("GuideMove(Clone)").gameObject);
+            DestroyGuide(ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj[1].transform.parent, "GuideMove(Clone)");
         }
         if (ControlsBase<UserBaseInfoControl>.Instance.getGuideStep() == 5)
         {
@@ -792,12 +792,24 @@ public class GameView : ViewBase<GameView>
             go.transform.localPosition = ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj[1].transform.localPosition;
         }
         if (ControlsBase<UserBaseInfoControl>.Instance.getGuideStep() == 6) {
-            Destroy(ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj[1].transform.parent.transform.Find("Guide(Clone)").gameObject);
+            DestroyGuide(ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj[1].transform.parent, "Guide(Clone)");
             // Step 6 is passed through only once. It jumps to 7 and saves, so the cleanup never
             // runs again.
             ControlsBase<UserBaseInfoControl>.Instance.setGuideStep(7);
             //保存数据
             Util.Singleton<SaveDataManager>.Instance.SaveDate();
+        }
+    }
+
+    /// <summary>
+    /// The hint of the step before, if this session shows it: after a restart it was never made.
+    /// </summary>
+    void DestroyGuide(Transform parent, string name)
+    {
+        Transform guide = parent.Find(name);
+        if (guide != null)
+        {
+            Destroy(guide.gameObject);
         }
     }
 

@@ -140,6 +140,22 @@ public class ParkTests : GameTest
     }
 
     [Fact]
+    public void TutorialGoesOnAfterARestart()
+    {
+        Restart();
+        Run("tick 6", "buy");
+        Restart();
+        Run("buy");
+        Assert.NotNull(CarIn(2));
+        Assert.Contains("guide: hand moving, now near space 2", Screen);
+        Run("drag 2 1", "tick 1");
+        Restart();
+        Assert.Contains("guide: hand moving, now near space 1", Screen);
+        Run("run 1");
+        Assert.Equal(4, User.getGuideStep());
+    }
+
+    [Fact]
     public void GoldIsShownInFullUpToAMillionThenShortened()
     {
         Restart();
