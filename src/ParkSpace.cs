@@ -289,28 +289,36 @@ public class ParkSpace : MonoBehaviour,IDropHandler
 					price;
 
 
+				// The merged car, held by itself: it may leave this space before the callback runs.
+				var car = ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId];
 				DOTween.Sequence()
 				       .AppendInterval(0.7f * Time.timeScale)
 				       .AppendCallback(() =>
 				                       {
 					                       Destroy(itemCar1);
 					                       Destroy(itemCar2);
-					                       ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId].InitCar();
+					                       // A car merged again within the 0.7 s is gone;
+					                       // that merge shows its own result.
+					                       if (car == null)
+					                       {
+						                       return;
+					                       }
+					                       car.InitCar();
 					                       // Reaching a level never seen before unlocks it and
 					                       // shows the unlock page with that car.
-					                       if (ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId].m_CarLv > ControlsBase<UserBaseInfoControl>.Instance.getUnlockCarLv())
+					                       if (car.m_CarLv > ControlsBase<UserBaseInfoControl>.Instance.getUnlockCarLv())
 					                       {
 						                       AudioManager.PlayEffectAudio("lvup");
-						                       ControlsBase<UserBaseInfoControl>.Instance.setUnlockCarLv(ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId].m_CarLv);
+						                       ControlsBase<UserBaseInfoControl>.Instance.setUnlockCarLv(car.m_CarLv);
 						                       var dialogView = ControlsBase<PopDialogControl>.Instance.popSecPageDialog("Prefab/UnlockCar/UnlockCar");
 						                       dialogView.transform.Find("background").Find("car").GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>(
-							                       "Texture/UI/Car_Parking/Car_Parking_" + ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId].m_CarLv);
+							                       "Texture/UI/Car_Parking/Car_Parking_" + car.m_CarLv);
 						                       ViewBase<GameView>.Instance.RefreshView();
 					                       }
-					                       ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId].GetComponent<Image>().DOFade(1, 0);
+					                       car.GetComponent<Image>().DOFade(1, 0);
 					                       var effect =
 						                       Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Effect/Compose_Car_Effect_01"));
-					                       effect.transform.SetParent(ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId].transform.parent, false);
+					                       effect.transform.SetParent(car.transform.parent, false);
 					                       DOTween.Sequence()
 					                              .AppendInterval(1f * Time.timeScale)
 					                              .AppendCallback(() => { Destroy(effect); });

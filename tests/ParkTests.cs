@@ -52,6 +52,20 @@ public class ParkTests : GameTest
     }
 
     [Fact]
+    public void MergedCarThatLeavesItsSpaceWithinTheMergeStillLevelsUp()
+    {
+        StartWithSave(Profile(1, 1, 0), SavedCar(1, 1, 1), SavedCar(2, 2, 1), SavedCar(3, 3, 2), SavedCar(5, 5, 3));
+        Run("drag 1 2", "drag 2 4", "tick 1");
+        Assert.Equal("Car_Parking_2", CarIn(4).GetComponent<Image>().sprite.name);
+        Assert.Equal(1f, CarIn(4).GetComponent<Image>().color.a);
+        Assert.Equal(2, User.getUnlockCarLv());
+
+        Run("close", "drag 3 4", "drag 4 5", "tick 1");
+        Assert.Equal(4, User.getUnlockCarLv());
+        Assert.Single(Screen.Split('\n'), line => line == "dialog UnlockCar");
+    }
+
+    [Fact]
     public void TopLevelMergeIsRefusedAndOtherDropsPutTheCarBack()
     {
         StartWithSave(Profile(1, 30, 0), SavedCar(1, 1, 30), SavedCar(2, 2, 30));
