@@ -139,40 +139,35 @@ public class PopDialogControl : ControlsBase<PopDialogControl>
             SecPageRoot.SetActive(true);
             dialog.SetActive(true);
             dialog.transform.SetParent(SecPageRoot.transform, false);
-            // The tip text and all listeners are set only when funca is given; with funca null,
-            // data is not shown and func is not attached.
-            if (funca != null)
+            RectTransform[] allChild = dialog.GetComponentsInChildren<RectTransform>();
+            foreach (RectTransform rect in allChild)
             {
-                RectTransform[] allChild = dialog.GetComponentsInChildren<RectTransform>();
-                foreach (RectTransform rect in allChild)
+                if (rect.name == "tip")
                 {
-                    if (rect.name == "tip")
+                    rect.GetComponent<Text>().text = data;
+                }
+                if (rect.name == "button" && func != null)
+                {
+                    rect.GetComponent<Button>().onClick.AddListener(() =>
                     {
-                        rect.GetComponent<Text>().text = data;
-                    }
-                    if (rect.name == "button" && func != null)
+                        func();
+                    });
+                }
+                if (rect.name == "button1" && funca != null)
+                {
+                    rect.GetComponent<Button>().onClick.AddListener(() =>
                     {
-                        rect.GetComponent<Button>().onClick.AddListener(() =>
-                        {
-                            func();
-                        });
-                    }
-                    if (rect.name == "button1" && funca != null)
+                        funca();
+                    });
+                }
+              
+                // "close" runs the same funca as "button1".
+                if (rect.name == "close" && funca != null)
+                {
+                    rect.GetComponent<Button>().onClick.AddListener(() =>
                     {
-                        rect.GetComponent<Button>().onClick.AddListener(() =>
-                        {
-                            funca();
-                        });
-                    }
-                  
-                    // "close" runs the same funca as "button1".
-                    if (rect.name == "close" && funca != null)
-                    {
-                        rect.GetComponent<Button>().onClick.AddListener(() =>
-                        {
-                            funca();
-                        });
-                    }
+                        funca();
+                    });
                 }
             }
             return dialog;
@@ -193,27 +188,22 @@ public class PopDialogControl : ControlsBase<PopDialogControl>
                 dialog.transform.SetParent(SecPageRoot.transform, false);
                 // The prefab must carry TipsDialogView for the message to be set.
                 dialog.GetComponent<TipsDialogView>().m_Content.text = data;
-                if (func != null)
+                RectTransform[] allChild = dialog.GetComponentsInChildren<RectTransform>();
+                foreach (RectTransform rect in allChild)
                 {
-                    RectTransform[] allChild = dialog.GetComponentsInChildren<RectTransform>();
-                    foreach (RectTransform rect in allChild)
+                    if (rect.name == "sure"&& func != null)
                     {
-                        if (rect.name == "sure"&& func != null)
+                        rect.GetComponent<Button>().onClick.AddListener(() =>
                         {
-                            rect.GetComponent<Button>().onClick.AddListener(() =>
-                            {
-                                func();
-                            });
-                        }
-                        // closeFunc is attached only inside the func check, so it needs a non-null
-                        // func as well.
-                        if (rect.name == "close" && closeFunc != null)
+                            func();
+                        });
+                    }
+                    if (rect.name == "close" && closeFunc != null)
+                    {
+                        rect.GetComponent<Button>().onClick.AddListener(() =>
                         {
-                            rect.GetComponent<Button>().onClick.AddListener(() =>
-                            {
-                                closeFunc();
-                            });
-                        }
+                            closeFunc();
+                        });
                     }
                 }
             }

@@ -90,7 +90,9 @@ public class MenuTests : GameTest
         Assert.Equal(2, button);
         Assert.Equal(2, other);
         dialog = Dialogs.popSecPageDialog("Prefab/Public/DialogueBox", "hello", () => button++);
-        Assert.NotEqual("hello", dialog.transform.Find("tip").GetComponent<Text>().text);
+        Assert.Equal("hello", dialog.transform.Find("tip").GetComponent<Text>().text);
+        dialog.transform.Find("button").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(3, button);
 
         Assert.Equal("DialogueBox(Clone)", Dialogs.popDialogueBox().name);
     }
@@ -112,7 +114,7 @@ public class MenuTests : GameTest
 
         Dialogs.popTipsDialog("text", null, () => close++);
         Find("SecPage/TipsDialog(Clone)/close").GetComponent<Button>().onClick.Invoke();
-        Assert.Equal(1, close);
+        Assert.Equal(2, close);
     }
 
     [Fact]
