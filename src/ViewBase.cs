@@ -46,5 +46,13 @@ public class ViewBase<T> : MonoBehaviour where T : ViewBase<T>
         }
     }
 
+    protected virtual void OnDestroy()
+    {
+        if (_instance == this)
+        {
+            Exists = false;
+        }
+    }
+
 
 }

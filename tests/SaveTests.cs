@@ -46,9 +46,11 @@ public class SaveTests : GameTest
         StartWithSave(user, SavedCar(1, 1, 2, true));
         Run("tick 5.2");
         Assert.Equal("1,818", Find("SecPage/Collect(Clone)/gold").GetComponent<Text>().text);
+        Assert.True(ViewBase<CollectView>.Exists);
         Run("collect close", "collect close");
         Assert.Equal(200 * 50 / 5.5, User.getGold(), 2);
         Assert.Null(Find("SecPage/Collect(Clone)"));
+        Assert.False(ViewBase<CollectView>.Exists);
     }
 
     [Fact]
