@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Looping guide hint: the hand pulses, then the circle resets and expands while fading out,
-/// forever.
+/// until the hint is destroyed.
 /// </summary>
 public class Guide : MonoBehaviour
 {
@@ -26,7 +26,7 @@ public class Guide : MonoBehaviour
 			                                m_Circle.transform.DOScale(new Vector3(1.25f, 1.25f), 0.75f * Time.timeScale);
 			                                m_Circle.DOFade(0, 1.35f * Time.timeScale);
 		                                })
-		                .SetLoops(-1);
+		                .SetLoops(-1).SetLink(gameObject);
     }
 
   

@@ -1,6 +1,6 @@
 // Stand-in for DOTween's shortcut and settings extensions (DG.Tweening): DOScale, DOLocalMove,
 // DOBlendableLocalMoveBy, DOShakePosition and DOPlay on Transform, DOFade on Graphic (Image,
-// Text), and SetEase/SetLoops.
+// Text), and SetEase/SetLoops/SetLink.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -97,6 +97,15 @@ namespace DG.Tweening
         public static T SetLoops<T>(this T tween, int loops) where T : Tween
         {
             tween.m_Loops = loops == 0 ? 1 : loops;
+            return tween;
+        }
+
+        /// <summary>
+        /// The tween is killed once that GameObject is destroyed.
+        /// </summary>
+        public static T SetLink<T>(this T tween, GameObject gameObject) where T : Tween
+        {
+            tween.m_Link = gameObject;
             return tween;
         }
     }

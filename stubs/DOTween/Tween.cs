@@ -87,6 +87,7 @@ namespace DG.Tweening
 
         internal Ease m_Ease = Ease.OutQuad;
         internal int m_Loops = 1;
+        internal GameObject m_Link;
         int m_LoopsDone;
         float m_Elapsed;
 
@@ -117,7 +118,7 @@ namespace DG.Tweening
         /// </summary>
         internal bool Step(float deltaTime)
         {
-            if (TargetDestroyed)
+            if (TargetDestroyed || (!ReferenceEquals(m_Link, null) && m_Link == null))
             {
                 return true;
             }
