@@ -34,9 +34,8 @@ public class LoadingView : ViewBase<LoadingView>
 	    }
 	    else
 	    {
-		    // Per frame, not per second, so the fill speed depends on frame rate; fillAmount
-		    // clamps at 1.
-		    m_Fill.fillAmount += 0.004f;
+		    // The bar fills in step with the wait.
+		    m_Fill.fillAmount = m_deltaTime / (5f * Time.timeScale);
 	    }
     }
 }
