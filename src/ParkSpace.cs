@@ -35,15 +35,15 @@ public class ParkSpace : MonoBehaviour,IDropHandler
 			ViewBase<GameView>.Instance.m_PickCarId =  m_CarId;
 			ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId].GetComponent<Image>().DOFade(0.5f, 0);
 
-			foreach (var VARIABLE in ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj)
+			foreach (var item in ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj)
 			{
 				// Shows the merge hint on every other idle space holding a car of the same level
 				// as the picked one.
-				if (VARIABLE.Value.m_CarId != 0 && !VARIABLE.Value.m_IsRun && VARIABLE.Value.m_ParkSpaceId != m_ParkSpaceId &&
-				    ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId].m_CarLv == ControlsBase<CarControl>.Instance.m_dictCarObj[VARIABLE.Value.m_CarId].m_CarLv
+				if (item.Value.m_CarId != 0 && !item.Value.m_IsRun && item.Value.m_ParkSpaceId != m_ParkSpaceId &&
+				    ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId].m_CarLv == ControlsBase<CarControl>.Instance.m_dictCarObj[item.Value.m_CarId].m_CarLv
 				)
 				{
-					VARIABLE.Value.transform.Find("tips").gameObject.SetActive(true);
+					item.Value.transform.Find("tips").gameObject.SetActive(true);
 				}
 			}
 			ViewBase<GameView>.Instance.m_Recycl.sprite = ResourcesLoad.Load<Sprite>("Texture/UI/game/crm_delete_2_icon");
@@ -53,9 +53,9 @@ public class ParkSpace : MonoBehaviour,IDropHandler
 
 	public void OnTouchUp()
 	{
-		foreach (var VARIABLE in ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj)
+		foreach (var item in ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj)
 		{
-			VARIABLE.Value.transform.Find("tips").gameObject.SetActive(false);
+			item.Value.transform.Find("tips").gameObject.SetActive(false);
 		}
 		ViewBase<GameView>.Instance.m_Recycl.sprite = ResourcesLoad.Load<Sprite>("Texture/UI/game/crm_delete_icon");
 		ViewBase<GameView>.Instance.m_Recycl.transform.localScale = new Vector3(1f, 1f);
@@ -90,7 +90,7 @@ public class ParkSpace : MonoBehaviour,IDropHandler
 					itemCar.transform.localPosition = ControlsBase<RoadControl>.Instance.m_dictRoadCarObj[m_CarId].transform.localPosition;
 					itemCar.transform.SetParent(ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj[ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId].m_ParkSpaceId].transform.parent, true);
 					itemCar.transform.localScale = new Vector3(0.35f, 0.35f);
-					itemCar.transform.DOLocalMove(	ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj[ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId].m_ParkSpaceId].transform.transform.localPosition + new Vector3(0, 20), 0.3f * Time.timeScale);
+					itemCar.transform.DOLocalMove(	ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj[ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId].m_ParkSpaceId].transform.localPosition + new Vector3(0, 20), 0.3f * Time.timeScale);
 					DOTween.Sequence()
 					       .AppendInterval(0.3f* Time.timeScale)
 					       .AppendCallback(() =>
@@ -155,9 +155,9 @@ public class ParkSpace : MonoBehaviour,IDropHandler
 	public void OnDrop(PointerEventData eventData)
 	{
 	
-		foreach (var VARIABLE in ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj)
+		foreach (var item in ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj)
 		{
-			VARIABLE.Value.transform.Find("tips").gameObject.SetActive(false);
+			item.Value.transform.Find("tips").gameObject.SetActive(false);
 		}
 		ViewBase<GameView>.Instance.m_Recycl.sprite = ResourcesLoad.Load<Sprite>("Texture/UI/game/crm_delete_icon");
 		ViewBase<GameView>.Instance.m_Recycl.transform.localScale = new Vector3(1f, 1f);
@@ -267,7 +267,7 @@ public class ParkSpace : MonoBehaviour,IDropHandler
 				ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId].m_CarLv++;
 				var buyCarNum = ControlsBase<UserBaseInfoControl>.Instance.getBuyCarCount();
 				double price = 0;
-				var price1 = 1f* ControlsBase<CarControl>.Instance.m_FirstPrice[ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId].m_CarLv-1];
+				var price1 = ControlsBase<CarControl>.Instance.m_FirstPrice[ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId].m_CarLv-1];
 				var price2 = ControlsBase<CarControl>.Instance.m_SecondPrice[ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId].m_CarLv-1];
 				// Price by how many of this level were bought: 0 gives the first price, 1 the
 				// second, n at least 2 gives p1 to the 2 over p2 times p2 over p1 to the n+1, i.e.
