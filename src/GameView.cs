@@ -89,8 +89,7 @@ public class GameView : ViewBase<GameView>
             m_PigBonusTime = 0;
             // The first pig bonus comes after 15 s. After that, each interval is re-rolled as a
             // whole number from 30 to 59, because Random.Range with ints excludes its upper bound.
-            int num = Random.Range(30, 60);
-            m_PigBonusInterval = num;
+            m_PigBonusInterval = Random.Range(30, 60);
             PigBonus();
         }
         if (m_GifCarTime >= m_GiftCarInterval)

@@ -47,8 +47,7 @@ public class PopDialogControl : ControlsBase<PopDialogControl>
     /// </summary>
     public GameObject popDialogueBox()
     {
-        GameObject ret = popSecPageDialog("Prefab/Public/DialogueBox");
-        return ret;
+        return popSecPageDialog("Prefab/Public/DialogueBox");
     }
      /// <summary>
      /// Returns null for an empty path or when no "SecPage" is found. GameObject.Find only sees
@@ -130,8 +129,7 @@ public class PopDialogControl : ControlsBase<PopDialogControl>
         {
             return null;
         }
-        GameObject SecPageRoot = null;
-        SecPageRoot = GameObject.Find("SecPage");
+        GameObject SecPageRoot = GameObject.Find("SecPage");
         if (SecPageRoot != null)
         {
             UnityEngine.Object obj = ResourcesLoad.Load(path);
@@ -240,10 +238,10 @@ public class PopDialogControl : ControlsBase<PopDialogControl>
         if (SecPageRoot != null)
         {
             UnityEngine.Object obj = ResourcesLoad.Load("Prefab/Load/loading");
-            GameObject m_LoadingView = GameObject.Instantiate(obj, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject loadingView = GameObject.Instantiate(obj, Vector3.zero, Quaternion.identity) as GameObject;
             SecPageRoot.SetActive(true);
-            m_LoadingView.SetActive(true);
-            m_LoadingView.transform.SetParent(SecPageRoot.transform, false);
+            loadingView.SetActive(true);
+            loadingView.transform.SetParent(SecPageRoot.transform, false);
         }
     }
     public void CloseLoading()

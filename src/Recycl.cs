@@ -53,8 +53,7 @@ public class Recycl : MonoBehaviour,IDropHandler {
         GameObject effect= Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Effect/Sale_Car_Effect_01"));
         effect.transform.SetParent(transform,false);
 
-        Sequence m_Sequence = DOTween.Sequence();
-        m_Sequence.AppendInterval(1 * Time.timeScale).AppendCallback(() =>
+        DOTween.Sequence().AppendInterval(1 * Time.timeScale).AppendCallback(() =>
         {
             Destroy(effect);
         });

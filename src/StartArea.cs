@@ -79,8 +79,7 @@ public class StartArea : MonoBehaviour , IDropHandler
         Effect.transform.SetParent(ViewBase<GameView>.Instance.m_CarRoad.transform,false);
         Effect.transform.localPosition = new Vector3(-270 + tPos.x, tPos.y);
 
-        Sequence m_Sequence = DOTween.Sequence();
-        m_Sequence.AppendInterval(2 * Time.timeScale).AppendCallback(() =>
+        DOTween.Sequence().AppendInterval(2 * Time.timeScale).AppendCallback(() =>
         {
             Destroy(Effect);
         });
@@ -95,8 +94,7 @@ public class StartArea : MonoBehaviour , IDropHandler
             go.transform.Find("trailSpeedUp").Find("Car_Faster_Effect_01").GetComponent<TrailRenderer>().endColor = tColor;
         }
 
-        Sequence m_Sequence2 = DOTween.Sequence();
-        m_Sequence2.AppendInterval(0.75f * Time.timeScale).AppendCallback(() =>
+        DOTween.Sequence().AppendInterval(0.75f * Time.timeScale).AppendCallback(() =>
         {
             go.transform.DOPlay();
         });

@@ -12,7 +12,7 @@ public class TipsView : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-	    transform.DOScale(new Vector3(1,1, 1), 0.1f * Time.timeScale);
+	    transform.DOScale(Vector3.one, 0.1f * Time.timeScale);
     }
 
     // Update is called once per frame
