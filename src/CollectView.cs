@@ -34,19 +34,19 @@ public class CollectView : ViewBase<CollectView>
         //获取时间戳的差值
         long count = timestamp - ControlsBase<UserBaseInfoControl>.Instance.getRealTimeStamp();
         //计算收益时长
-        long SpeedUpTime = count / 10;
+        long collectTime = count / 10;
         //设置上限
-        if (SpeedUpTime > 600)
+        if (collectTime > 600)
         {
             // Gaps of 6000 or more all give 600. A gap of 2000 gives 200.
-            SpeedUpTime = 600;
+            collectTime = 600;
         }
         //获取加速时间
         int speedTime = ControlsBase<UserBaseInfoControl>.Instance.getSpeedUpTime();
         //每秒金币
         double goldSec = ControlsBase<UserBaseInfoControl>.Instance.getSecondGold();
         //获取回收的金币
-        m_CollectGold = (speedTime * goldSec * 2) + ((SpeedUpTime - speedTime) * goldSec);
+        m_CollectGold = (speedTime * goldSec * 2) + ((collectTime - speedTime) * goldSec);
         // Boost seconds earn double, as speed-up does in play: 600 s with 100 s boost at 5 a
         // second gives 100 * 10 + 500 * 5 = 3500.
         m_Gold.text = ViewBase<GameView>.Instance.GoldConversion(m_CollectGold);

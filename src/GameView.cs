@@ -412,16 +412,15 @@ public class GameView : ViewBase<GameView>
 
     public void BuyCar(int lv, bool isFree = false)
     {
-        bool isFull = false;
+        bool hasFreeSpace = false;
         foreach(KeyValuePair<int, ParkSpace> kv in ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj)
         {
             if (kv.Value.m_CarId == 0)
             {
                 int carId = 0;
 
-                // The flag marks only that an empty slot exists. If the gold deduction fails, no
-                // "no space" tip appears and nothing is bought.
-                isFull = true;
+                // If the gold deduction fails, no "no space" tip appears and nothing is bought.
+                hasFreeSpace = true;
                 // Car ids come from the lowest free id in 1..15. If all 15 are taken, carId stays
                 // 0.
                 for (int i = 1; i <= 15; i++)
@@ -499,7 +498,7 @@ public class GameView : ViewBase<GameView>
                 break;
             }
         }
-        if (!isFull)
+        if (!hasFreeSpace)
         {
             ControlsBase<PopDialogControl>.Instance.popTipsView("没有更多空间");
         }

@@ -24,14 +24,14 @@ public class PigBonus : MonoBehaviour
         m_AliveTime = UnityEngine.Random.Range(11f, 17f);
 
         //生成云朵特效并且设置父节点
-        GameObject Effect = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Effect/Bonus_Cloud_Effect_01"));
-        Effect.transform.SetParent(this.transform.parent, false);
-        Effect.transform.localPosition = this.transform.localPosition;
+        GameObject cloudEffect = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Effect/Bonus_Cloud_Effect_01"));
+        cloudEffect.transform.SetParent(this.transform.parent, false);
+        cloudEffect.transform.localPosition = this.transform.localPosition;
         // DOTween runs on scaled time, so multiplying by Time.timeScale keeps the delay near 2
         // real seconds. At timeScale 2 that is 4 scaled seconds.
         DOTween.Sequence().AppendInterval(2f * Time.timeScale).AppendCallback(() =>
         {
-            Destroy(Effect);
+            Destroy(cloudEffect);
         });
     }
 
@@ -56,12 +56,12 @@ public class PigBonus : MonoBehaviour
             // Resetting stops this branch firing again on every frame while the object waits 2 s
             // for the cloud callback to destroy it.
             m_DeltaTime = 0;
-            GameObject Effect = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Effect/Bonus_Cloud_Effect_01"));
-            Effect.transform.SetParent(this.transform.parent, false);
-            Effect.transform.localPosition = this.transform.localPosition;
+            GameObject cloudEffect = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Effect/Bonus_Cloud_Effect_01"));
+            cloudEffect.transform.SetParent(this.transform.parent, false);
+            cloudEffect.transform.localPosition = this.transform.localPosition;
             DOTween.Sequence().AppendInterval(2f * Time.timeScale).AppendCallback(() =>
             {
-                Destroy(Effect);
+                Destroy(cloudEffect);
                 Destroy(this.gameObject);
             });
             // Hide the body effect and fade instantly so the pig looks gone right away, while the
@@ -133,13 +133,13 @@ public class PigBonus : MonoBehaviour
         if (m_ClickCount <= 0)
         {
             Destroy(effect);
-            GameObject Effect = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Effect/Bonus_Broken_Effect_01"));
-            Effect.transform.SetParent(this.transform.parent, false);
-            Effect.transform.localPosition = this.transform.localPosition;
+            GameObject brokenEffect = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Effect/Bonus_Broken_Effect_01"));
+            brokenEffect.transform.SetParent(this.transform.parent, false);
+            brokenEffect.transform.localPosition = this.transform.localPosition;
             // This sequence outlives the pig destroyed below, so the ad still shows after 2 s.
             DOTween.Sequence().AppendInterval(2f * Time.timeScale).AppendCallback(() =>
             {
-                Destroy(Effect);
+                Destroy(brokenEffect);
                 //播放广告
                 ControlsBase<AdControl>.Instance.ShowAd("4");
             });

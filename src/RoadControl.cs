@@ -30,11 +30,11 @@ public class RoadControl : ControlsBase<RoadControl>
             m_dictRoadCarObj.Add(tag, car);
     }
 
-    public RoadCar GetRoadCarObj(int npcId)
+    public RoadCar GetRoadCarObj(int tag)
     {
-        if (!m_dictRoadCarObj.ContainsKey(npcId))
+        if (!m_dictRoadCarObj.ContainsKey(tag))
             return null;
-        return m_dictRoadCarObj[npcId];
+        return m_dictRoadCarObj[tag];
     }
 
     /// <summary>
